@@ -132,6 +132,7 @@ namespace Host
             itsTestSound = theSetting.AddComponent<AudioSource>();
             itsTestSound.clip = Blank<AudioClip>("test");
             itsTestSound.volume = 0.5f;
+            theGame.itsSettingScreen = theSettingScreen;
             theSettingScreen.itsCanvas = itsSettingCanvas;
             theSettingScreen.itsBackImage = itsSettingBack;
             theSettingScreen.itsSettingControlls = itsSettingControls;
@@ -159,6 +160,7 @@ namespace Host
             // The help overlay.
             GameObject theHelp = Overlay("HelpScreen", out itsHelpCanvas, out itsHelpBack, out itsHelpControls);
             HelpScreenController theHelpScreen = theHelp.AddComponent<HelpScreenController>();
+            theGame.itsHelpScreen = theHelpScreen;
             theHelpScreen.itsCanvas = itsHelpCanvas;
             theHelpScreen.itsBackImage = itsHelpBack;
             theHelpScreen.itsHelpControlls = itsHelpControls;
