@@ -78,8 +78,6 @@ namespace UnityEngine
             itsAll.Add(this);
         }
 
-        public bool activeSelf => itsActiveSelf;
-
         public bool activeInHierarchy => itsActiveSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         /// <summary>

@@ -75,7 +75,6 @@ namespace UnityEngine.UI
     {
         private float itsValue;
 
-        public float minValue { get; set; }
         public float maxValue { get; set; } = 1;
         public bool wholeNumbers { get; set; }
 
@@ -99,7 +98,7 @@ namespace UnityEngine.UI
 
         private float Fit(float theValue)
         {
-            theValue = System.Math.Clamp(theValue, minValue, maxValue);
+            theValue = System.Math.Clamp(theValue, 0, maxValue);
             return wholeNumbers ? (float)System.Math.Round(theValue) : theValue;
         }
     }
