@@ -18,7 +18,6 @@ namespace Host
         /// </summary>
         public static int Main(string[] theArgs)
         {
-            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Console.OutputEncoding = Encoding.UTF8;
             if (0 < theArgs.Length)

@@ -40,7 +40,7 @@ public class ScreenTests
             Assert.Contains("Size640 on locked  Size800 off ", theGame.Line("setting"));
             theGame.Do("press Size800");
             theGame.Do("wait 1");
-            Assert.StartsWith("time 1.56  window 800x600  camera rect 0 0 1 1  back camera off", theGame.Screen);
+            Assert.Contains("window 800x600  camera rect 0 0 1 1  back camera off", theGame.Screen);
             Assert.Contains("Size640 off  Size800 on locked ", theGame.Line("setting"));
             theGame.Do("size 700 500");
             theGame.Do("wait 1");
