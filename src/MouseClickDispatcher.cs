@@ -19,6 +19,7 @@ public class MouseClickDispatcher : MonoBehaviour
     private int itsTargetType = -1;
     private Vector3 itsMousePosition = new Vector3(-1, -1, 0);
     private float itsMouseTime;
+    private int itsMouseButton = -1;
     private int itsHoldButton = -1;
     private MouseClickReceiver itsHoldReceiver;
     private bool itsStayFlag = false;
@@ -119,9 +120,10 @@ public class MouseClickDispatcher : MonoBehaviour
             if (0 <= theTargetButton)
             {
                 float theModTime = Time.time;
-                // A second press within 0.5 s, moving less than 3 pixels and on the same target,
-                // is a double click: 10 is added, so button 0 becomes 10 and button 1 becomes 11.
-                if (theModTime < itsMouseTime + 0.5f && itsStayFlag)
+                // A second press of the same button within 0.5 s, moving less than 3 pixels and on
+                // the same target, is a double click: 10 is added, so button 0 becomes 10 and
+                // button 1 becomes 11.
+                if (theModTime < itsMouseTime + 0.5f && itsStayFlag && theTargetButton == itsMouseButton)
                 {
                     if ((theMousePosition - itsMousePosition).magnitude < 3)
                     {
@@ -133,6 +135,7 @@ public class MouseClickDispatcher : MonoBehaviour
 
                 itsMousePosition = theMousePosition;
                 itsMouseTime = theModTime;
+                itsMouseButton = theTargetButton % 10;
                 itsStayFlag = true;
                 // The button is kept with its double-click offset for MouseHold; % 10 recovers the
                 // real mouse button.

@@ -67,6 +67,13 @@ public class RoundTests
         theGame.Do("rclick " + Game.At((3, 1)));
         Assert.Equal(0, theGame.Number("marks"));
         Assert.Equal('#', theGame.Cell((3, 1)));
+        // A right press just after a left press on the marked cell is no double click: it unmarks.
+        theGame.Do("wait 1");
+        theGame.Do("rclick " + Game.At((3, 1)));
+        theGame.Do("click " + Game.At((3, 1)));
+        theGame.Do("rclick " + Game.At((3, 1)));
+        Assert.Equal(0, theGame.Number("marks"));
+        Assert.Equal('#', theGame.Cell((3, 1)));
     }
 
     [Fact]
