@@ -7,7 +7,7 @@ using UnityEngine;
 public class ScreenManagerCamera:MonoBehaviour
 {
     /// <summary>
-    /// Room for 10 cameras; instances are never removed from the table.
+    /// Room for 10 cameras at once; a destroyed instance leaves the table.
     /// </summary>
     private static ScreenManagerCamera[] itsInstances = new ScreenManagerCamera[10];
     private static int itsInstanceCount = 0;
@@ -26,6 +26,18 @@ public class ScreenManagerCamera:MonoBehaviour
         itsCamera = GetComponent<Camera>();
         itsCameraRect = itsCamera.rect;
         itsBaseRect = itsCameraRect;
+    }
+
+    private void OnDestroy()
+    {
+        // The last instance moves into the freed slot, so the table stays packed.
+        int theIndex = System.Array.IndexOf(itsInstances, this);
+        if (0 <= theIndex)
+        {
+            itsInstanceCount--;
+            itsInstances[theIndex] = itsInstances[itsInstanceCount];
+            itsInstances[itsInstanceCount] = null;
+        }
     }
 
     private void Start()

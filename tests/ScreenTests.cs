@@ -73,6 +73,27 @@ public class ScreenTests
     }
 
     [Fact]
+    public void DestroyedCamerasLeaveTheLetterboxTable()
+    {
+        // In process, as a reloaded scene would: ten cameras come and go, then an eleventh wakes.
+        UnityEngine.PlayerLoop.Begin();
+        UnityEngine.Camera theCamera = null;
+        for (int i = 0; i < 11; i++)
+        {
+            UnityEngine.GameObject theObject = new UnityEngine.GameObject("Camera");
+            theCamera = theObject.AddComponent<UnityEngine.Camera>();
+            theObject.AddComponent<ScreenManagerCamera>();
+            theObject.SetActive(true);
+            if (i < 10)
+            {
+                UnityEngine.Object.Destroy(theObject);
+            }
+        }
+        ScreenManagerCamera.ChangeAllAspect(2f);
+        Assert.Equal(new UnityEngine.Rect(0.25f, 0, 0.5f, 1), theCamera.rect);
+    }
+
+    [Fact]
     public void HelpPagesSwitchTextAndCursor()
     {
         using Game theGame = new Game(Game.NewHome());

@@ -52,11 +52,25 @@ namespace UnityEngine
             return theClone;
         }
 
+        /// <summary>
+        /// Destroying an object destroys its components; an awake behaviour gets OnDestroy.
+        /// </summary>
         public static void Destroy(Object theObject)
         {
+            if (theObject is GameObject theGameObject)
+            {
+                foreach (Component theOwned in theGameObject.itsComponents.ToArray())
+                {
+                    Destroy(theOwned);
+                }
+            }
             if (theObject is Component theComponent)
             {
                 theComponent.gameObject.itsComponents.Remove(theComponent);
+            }
+            if (theObject is MonoBehaviour theBehaviour && theBehaviour.isAwake)
+            {
+                PlayerLoop.Call(theBehaviour, "OnDestroy");
             }
             theObject.isDestroyed = true;
         }

@@ -123,7 +123,7 @@ namespace UnityEngine
             return theMethod;
         }
 
-        private static object Call(MonoBehaviour theBehaviour, string theName)
+        internal static object Call(MonoBehaviour theBehaviour, string theName)
         {
             return FindMethod(theBehaviour.GetType(), theName)?.Invoke(theBehaviour, null);
         }
