@@ -21,7 +21,10 @@ public class UiButtonSwitcher : MonoBehaviour
         {
             Setup();
 
-            itsMouseClickReceiver.itsTargetType = itsButton.interactable ? itsOnCursor : itsOffCursor;
+            if (itsMouseClickReceiver)
+            {
+                itsMouseClickReceiver.itsTargetType = itsButton.interactable ? itsOnCursor : itsOffCursor;
+            }
         }
     }
 

@@ -22,7 +22,10 @@ public class UiToggleSwitcher : MonoBehaviour
         {
             Setup();
 
-            itsMouseClickReceiver.itsTargetType = itsToggle.interactable ? itsOnCursor : itsOffCursor;
+            if (itsMouseClickReceiver)
+            {
+                itsMouseClickReceiver.itsTargetType = itsToggle.interactable ? itsOnCursor : itsOffCursor;
+            }
         }
     }
 
