@@ -56,6 +56,6 @@ public class AudioVolumeManager : MonoBehaviour
     private void SetAudioVolume(int thePosition)
     {
         // Position 0 gives 0 and 1000 gives (101-1)/100 = 1; 500 gives about (10.05-1)/100 = 0.09.
-        AudioListener.volume = Mathf.Clamp01((Mathf.Pow(101f, (float)thePosition * 0.001f) - 1f) / (101f - 1f));
+        AudioListener.volume = Mathf.Clamp01((Mathf.Pow(101f, thePosition * 0.001f) - 1f) / (101f - 1f));
     }
 }

@@ -110,7 +110,7 @@ public class GameMasterController : MonoBehaviour {
 		for( int i1 = 0;i1 < 18*18;i1++ ){
 			int i2 = i1 % 18;
 			int i3 = i1 / 18;
-			var tTarget = Instantiate( itsFieldCell, new Vector3( i2 - 11.5f, i3 - 8.5f, 0 ), Quaternion.identity ) as GameObject;
+			var tTarget = Instantiate( itsFieldCell, new Vector3( i2 - 11.5f, i3 - 8.5f, 0 ), Quaternion.identity );
 			tTarget.name = "FieldCell_" + i2.ToString( "D2" ) + i3.ToString( "D2" );
 			itsCellTable[i1] = tTarget.GetComponent<FieldCellController>();
 			itsCellTable[i1].Setup( this, i1 );
