@@ -46,11 +46,10 @@ public static class BitArreyUtil
     public static void SetInt(byte[] theByteArrey, int thePosition, int theLength, int theValue)
     {
         int theIndex = thePosition + theLength - 1;
-        int theValue2 = theValue;
         for(int i = 0;i < theLength;i++)
         {
-            SetBit(theByteArrey, theIndex - i, 0 < theValue2 % 2);
-            theValue2 /= 2;
+            SetBit(theByteArrey, theIndex - i, 0 < theValue % 2);
+            theValue /= 2;
         }
     }
 
