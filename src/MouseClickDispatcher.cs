@@ -58,22 +58,22 @@ public class MouseClickDispatcher : MonoBehaviour
 
         Vector3 theMousePosition = Input.mousePosition;
 
-        RaycastHit2D itsRaycast;
+        RaycastHit2D theRaycast;
         // Raycasts only inside the camera viewport; outside it the empty hit counts as no target.
         if (itsUnitRect.Contains(itsCamera.ScreenToViewportPoint(theMousePosition)))
         {
             // A zero direction makes this a point test at the mouse world position.
-            itsRaycast = Physics2D.Raycast(itsCamera.ScreenToWorldPoint(Input.mousePosition), itsZeroVector);
+            theRaycast = Physics2D.Raycast(itsCamera.ScreenToWorldPoint(Input.mousePosition), itsZeroVector);
         }
         else
         {
-            itsRaycast = new RaycastHit2D();
+            theRaycast = new RaycastHit2D();
         }
 
         MouseClickReceiver theMouseTarget;
-        if (itsRaycast.collider)
+        if (theRaycast.collider)
         {
-            theMouseTarget = itsRaycast.collider.GetComponent<MouseClickReceiver>();
+            theMouseTarget = theRaycast.collider.GetComponent<MouseClickReceiver>();
         }
         else
         {

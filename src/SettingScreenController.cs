@@ -86,11 +86,11 @@ public class SettingScreenController : MonoBehaviour
 
         while (isHold)
         {
-            int z = ScreenManager.RefCheckCount();
-            if (theCheckCount < z)
+            int theNewCheckCount = ScreenManager.RefCheckCount();
+            if (theCheckCount < theNewCheckCount)
             {
                 SetupWindowToggles();
-                theCheckCount = z;
+                theCheckCount = theNewCheckCount;
             }
             yield return new WaitForSeconds(0.1f);
         }
