@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// The jobs of a round, played through the host as a player plays them.
+/// A round, played through the host as a player plays it.
 /// </summary>
 public class RoundTests
 {
